@@ -144,8 +144,8 @@ namespace United.DM.Addin.DBExport
                     {                        
                         string exportPath = dialog.SelectedPath;
                         string outputFileName = string.Format("{0}.{1}", this.DatabaseName, dbExtend);
-                        string Outputdir = Path.Combine(exportPath, outputFileName);
-                        if (File.Exists(Outputdir))
+                        string outputFilePath = Path.Combine(exportPath, outputFileName);
+                        if (File.Exists(outputFilePath))
                         {
                             string info = "";                           
                             if (culture.CurrentCulture == "zh-CN")
@@ -160,7 +160,7 @@ namespace United.DM.Addin.DBExport
                             var result = System.Windows.MessageBox.Show(info, warn, System.Windows.MessageBoxButton.YesNo);
                             if (result == MessageBoxResult.Yes)
                             {
-                                File.Delete(Outputdir);
+                                File.Delete(outputFilePath);
                             }
                             else
                             {
@@ -170,38 +170,38 @@ namespace United.DM.Addin.DBExport
 
                         if (dataAccess.type == DatabaseInterface.MDB)
                         {
-                            string sourcePath1 = Path.Combine(dataPath, DatabaseName);
+                            string databaseFolder = Path.Combine(dataPath, DatabaseName);
 
-                            System.IO.DirectoryInfo TheFolder1 = new System.IO.DirectoryInfo(sourcePath1);
+                            System.IO.DirectoryInfo databaseDirectory = new System.IO.DirectoryInfo(databaseFolder);
 
-                            System.IO.FileInfo[] fileinfo1 = TheFolder1.GetFiles();
+                            System.IO.FileInfo[] databaseFiles = databaseDirectory.GetFiles();
 
-                            string TempdestPath = sourcePath1 + "Copy";
+                            string copyFolder = databaseFolder + "Copy";
 
-                            if (System.IO.Directory.Exists(TempdestPath))
+                            if (System.IO.Directory.Exists(copyFolder))
                             {
-                                System.IO.Directory.Delete(TempdestPath, true);
+                                System.IO.Directory.Delete(copyFolder, true);
                             }
 
-                            System.IO.Directory.CreateDirectory(TempdestPath);
+                            System.IO.Directory.CreateDirectory(copyFolder);
 
-                            for (int i = 0; i < fileinfo1.Length; i++)
+                            for (int i = 0; i < databaseFiles.Length; i++)
                             {
-                                File.Copy(fileinfo1[i].FullName, Path.Combine(TempdestPath, fileinfo1[i].Name),true);
+                                File.Copy(databaseFiles[i].FullName, Path.Combine(copyFolder, databaseFiles[i].Name),true);
                             }
                             
-                            System.IO.DirectoryInfo TheFolder = new System.IO.DirectoryInfo(TempdestPath);
+                            System.IO.DirectoryInfo copyDirectory = new System.IO.DirectoryInfo(copyFolder);
 
-                            System.IO.FileInfo[] fileinfo = TheFolder.GetFiles();
+                            System.IO.FileInfo[] copiedFiles = copyDirectory.GetFiles();
 
-                            ZipCompress.Compress(fileinfo, null, TempdestPath, exportPath, outputFileName);
+                            ZipCompress.Compress(copiedFiles, null, copyFolder, exportPath, outputFileName);
                             System.Windows.MessageBox.Show(string.Format(CultureInfo.CurrentCulture, this.culture.TryFindResource(this, "DBERK_ExportFinish")));
-                            System.IO.Directory.Delete(TempdestPath, true);
+                            System.IO.Directory.Delete(copyFolder, true);
                         }
                         else if (dataAccess.type == DatabaseInterface.SQLite)
                         {
                             string source = Path.Combine(dataAccess.GetDataDirOfDatabase(), string.Format("{0}.db", DatabaseName));
-                            File.Copy(source,Outputdir, true);
+                            File.Copy(source,outputFilePath, true);
                             System.Windows.MessageBox.Show(string.Format(CultureInfo.CurrentCulture, this.culture.TryFindResource(this, "DBERK_ExportFinish")));
                         }
                     }
