@@ -94,7 +94,7 @@ namespace United.DM.Addin.DBExport
             }
         }
         
-        void UpdateDatabaseList(string DbName, United.DM.Framework.Contract.DatabaseType type, ActionString act)
+        void UpdateDatabaseList(string DbName, DatabaseType type, ActionString act)
         {
             if (dataAccess != null && dataAccess.GetDBInfo() != null)
             {
@@ -172,31 +172,31 @@ namespace United.DM.Addin.DBExport
                         {
                             string databaseFolder = Path.Combine(dataPath, DatabaseName);
 
-                            System.IO.DirectoryInfo databaseDirectory = new System.IO.DirectoryInfo(databaseFolder);
+                            DirectoryInfo databaseDirectory = new DirectoryInfo(databaseFolder);
 
-                            System.IO.FileInfo[] databaseFiles = databaseDirectory.GetFiles();
+                            FileInfo[] databaseFiles = databaseDirectory.GetFiles();
 
                             string copyFolder = databaseFolder + "Copy";
 
-                            if (System.IO.Directory.Exists(copyFolder))
+                            if (Directory.Exists(copyFolder))
                             {
-                                System.IO.Directory.Delete(copyFolder, true);
+                                Directory.Delete(copyFolder, true);
                             }
 
-                            System.IO.Directory.CreateDirectory(copyFolder);
+                            Directory.CreateDirectory(copyFolder);
 
                             for (int i = 0; i < databaseFiles.Length; i++)
                             {
                                 File.Copy(databaseFiles[i].FullName, Path.Combine(copyFolder, databaseFiles[i].Name),true);
                             }
                             
-                            System.IO.DirectoryInfo copyDirectory = new System.IO.DirectoryInfo(copyFolder);
+                            DirectoryInfo copyDirectory = new DirectoryInfo(copyFolder);
 
-                            System.IO.FileInfo[] copiedFiles = copyDirectory.GetFiles();
+                            FileInfo[] copiedFiles = copyDirectory.GetFiles();
 
                             ZipCompress.Compress(copiedFiles, null, copyFolder, exportPath, outputFileName);
                             System.Windows.MessageBox.Show(string.Format(CultureInfo.CurrentCulture, this.culture.TryFindResource(this, "DBERK_ExportFinish")));
-                            System.IO.Directory.Delete(copyFolder, true);
+                            Directory.Delete(copyFolder, true);
                         }
                         else if (dataAccess.type == DatabaseInterface.SQLite)
                         {
@@ -265,7 +265,7 @@ namespace United.DM.Addin.DBExport
         {
             try
             {
-                this.culture = IoC.Get<United.DM.Framework.Contract.ILanguage>();
+                this.culture = IoC.Get<ILanguage>();
 
                 this.resourcesList = new List<string>
                 {
