@@ -25,24 +25,24 @@ namespace United.DM.Addin.DBExport
         public DBExportView dbExportView;
         private List<string> databaseNameList;
         private string databaseName;
-        private string dbExtend = null;
+        private string dbExtension;
 
         public DBExportViewModel()
         {
             InitResources();
-            var dataaccessManager = IoC.Get<IDataAccessManager>();
-            this.dataAccess = dataaccessManager.GetDataAccess();
+            var dataAccessManager = IoC.Get<IDataAccessManager>();
+            this.dataAccess = dataAccessManager.GetDataAccess();
             if (dataAccess != null)
             {                
                 this.dataAccess.OnNotifyDatabaseAvaiableState += new NotifyDatabaseAvaiableState(dataAccess_OnNotifyDatabaseAvaiableState);
                 this.dataAccess.OnNotifyDatabaseListChanged += UpdateDatabaseList;
                 if (dataAccess.type == DatabaseInterface.MDB)
                 {
-                    dbExtend="umdb";
+                    dbExtension="umdb";
                 }
                 else if (dataAccess.type == DatabaseInterface.SQLite)
                 {
-                    dbExtend="db";                
+                    dbExtension="db";                
                 }              
             }
             else
@@ -94,7 +94,7 @@ namespace United.DM.Addin.DBExport
             }
         }
         
-        void UpdateDatabaseList(string DbName, DatabaseType type, ActionString act)
+        void UpdateDatabaseList(string dbName, DatabaseType type, ActionString act)
         {
             if (dataAccess != null && dataAccess.GetDBInfo() != null)
             {
@@ -143,7 +143,7 @@ namespace United.DM.Addin.DBExport
                     try
                     {                        
                         string exportPath = dialog.SelectedPath;
-                        string outputFileName = string.Format("{0}.{1}", this.DatabaseName, dbExtend);
+                        string outputFileName = string.Format("{0}.{1}", this.DatabaseName, dbExtension);
                         string outputFilePath = Path.Combine(exportPath, outputFileName);
                         if (File.Exists(outputFilePath))
                         {
