@@ -26,7 +26,7 @@ namespace United.DM.Framework.Contract
 
     public delegate void NotifyDatabaseAvaiableState(bool isAvaiable);
 
-    public delegate void NotifyDatabaseListChanged(string DbName, DatabaseType type, ActionString act);
+    public delegate void NotifyDatabaseListChanged(string dbName, DatabaseType type, ActionString act);
 
     public interface IWorkspace : INotifyPropertyChanged
     {
