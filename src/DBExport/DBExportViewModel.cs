@@ -34,7 +34,7 @@ namespace United.DM.Addin.DBExport
             this.dataAccess = dataAccessManager.GetDataAccess();
             if (dataAccess != null)
             {                
-                this.dataAccess.OnNotifyDatabaseAvaiableState += new NotifyDatabaseAvaiableState(dataAccess_OnNotifyDatabaseAvaiableState);
+                this.dataAccess.OnNotifyDatabaseAvaiableState += dataAccess_OnNotifyDatabaseAvaiableState;
                 this.dataAccess.OnNotifyDatabaseListChanged += UpdateDatabaseList;
                 if (dataAccess.type == DatabaseInterface.MDB)
                 {
@@ -55,9 +55,9 @@ namespace United.DM.Addin.DBExport
         protected override void OnViewLoaded(object view)
         {
             base.OnViewLoaded(view);
-            if (view != null && view is DBExportView)
+            if (view is DBExportView exportView)
             {
-                this.dbExportView = view as DBExportView;
+                this.dbExportView = exportView;
                 if (this.resourcesList != null)
                 {
                     this.culture.AddViewResource(dbExportView, this.resourcesList.ToArray());
